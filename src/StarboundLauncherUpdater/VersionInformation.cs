@@ -1,0 +1,9 @@
+namespace StarboundLauncherUpdater
+{
+    public class VersionInformation
+    {
+        public string version;
+        public string file;
+        public string download;
+    }
+}
