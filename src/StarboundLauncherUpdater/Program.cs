@@ -70,13 +70,13 @@ namespace StarboundLauncherUpdater
             string exe_loc = Assembly.GetExecutingAssembly().Location;
             string LocalLow = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             // The folder is created before the check so that the copy below has a target.
-            string install_dir = LocalLow + "\\StarboundLauncher";
+            string install_dir = Path.Combine(LocalLow, "StarboundLauncher");
             string my_dir = Path.GetDirectoryName(exe_loc);
             if (!Directory.Exists(install_dir))
                 Directory.CreateDirectory(install_dir);
 
-            // This is a plain ordinal string comparison, so a difference in letter case or path
-            // form makes it fail and causes another copy.
+            // Path.Combine uses the platform's separator, so the folder is written as the running
+            // copy's folder is.
             if (install_dir.Equals(my_dir))
                 return true;
 
