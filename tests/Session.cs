@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
@@ -17,7 +16,6 @@ public sealed class Session : IDisposable
     public readonly StringBuilder Requests = new StringBuilder();
     // Nothing listens on port 1, so with no server started the updater's requests fail.
     private string proxy = "http://127.0.0.1:1";
-    private readonly List<Process> started = new List<Process>();
 
     public Session(string installedVersion = null)
     {
@@ -68,15 +66,14 @@ public sealed class Session : IDisposable
         info.EnvironmentVariables["HOME"] = Home;
         info.EnvironmentVariables["MONO_IOMAP"] = "all";
         info.EnvironmentVariables["http_proxy"] = proxy;
-        Process p = Process.Start(info);
-        started.Add(p);
-        return p;
+        return Process.Start(info);
     }
 
     // Waits for the box with this caption and presses keys in it: Return for the first button.
     public static void Answer(string caption, string keys = "Return")
     {
-        Assert.True(Run("timeout", "60 xdotool search --sync --name \"" + caption + "\"") == 0, "no box " + caption);
+        // A search fails at once when a window closes under it, so it is repeated.
+        WaitFor(() => Run("xdotool", "search --name \"" + caption + "\"") == 0, "no box " + caption);
         Thread.Sleep(500);
         Run("xdotool", "key " + keys);
     }
@@ -93,17 +90,15 @@ public sealed class Session : IDisposable
 
     public static void WaitFor(Func<bool> done, string what)
     {
-        for (int i = 0; i < 300 && !done(); i++)
+        for (int i = 0; i < 600 && !done(); i++)
             Thread.Sleep(100);
         Assert.True(done(), what);
     }
 
     public void Dispose()
     {
+        // Every process a test starts names a path in its home.
         Run("pkill", "-f " + Home);
-        foreach (Process p in started)
-            if (!p.HasExited)
-                p.Kill();
         Directory.Delete(Home, true);
     }
 }
