@@ -38,6 +38,7 @@ def update():
 class Handler(BaseHTTPRequestHandler):
     def do_GET(self):
         url = urlsplit(self.path)
+        pause = 0
         if url.path == "/query/launcher/version.php":
             host = url.netloc or self.headers["Host"]
             body = json.dumps({"version": version, "file": file,
@@ -47,17 +48,17 @@ class Handler(BaseHTTPRequestHandler):
                 body = update()
             except OSError:
                 return self.send_error(404)
+            pause = seconds / 20
         else:
             return self.send_error(404)
         self.send_response(200)
         self.send_header("Content-Length", str(len(body)))
         self.end_headers()
-        parts = 20 if seconds else 1
-        step = max(1, -(-len(body) // parts))
+        step = max(1, -(-len(body) // 20))
         for i in range(0, len(body), step):
             self.wfile.write(body[i:i + step])
             self.wfile.flush()
-            time.sleep(seconds / parts)
+            time.sleep(pause)
 
 
 server = ThreadingHTTPServer(("127.0.0.1", port), Handler)
