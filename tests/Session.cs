@@ -76,6 +76,13 @@ public sealed class Session : IDisposable
         WaitFor(() => Run("xdotool", "search --name \"" + caption + "\"") == 0, "no box " + caption);
         Thread.Sleep(500);
         Run("xdotool", "key " + keys);
+        WaitFor(() => Run("xdotool", "search --name \"" + caption + "\"") != 0, "box stays " + caption);
+    }
+
+    // Clicks the control whose window has this name, as a user clicks the Cancel button.
+    public static void Click(string name)
+    {
+        Run("xdotool", "search --name \"" + name + "\" mousemove --window %1 10 10 click 1");
     }
 
     public static int Run(string file, string args)

@@ -100,4 +100,23 @@ public class UpdateTests
             Assert.False(File.Exists(session.InstallFile("StarboundLauncher.started")));
         }
     }
+
+    [Theory]
+    [InlineData("Return", false)]
+    [InlineData("Tab Return", true)]
+    public void CancelDuringTheDownloadAsksThenStopsItOrLetsItFinish(string keys, bool finishes)
+    {
+        using (Session session = new Session("1.0"))
+        {
+            session.Serve("1.1", session.Release(), 6);
+            Process updater = session.Installed();
+            Session.Answer("Update Available. rv1.1");
+            Session.Click("^Cancel$");
+            Session.Answer("Confirm Cancel", keys);
+            if (finishes)
+                Session.Answer("Update Successful");
+            Assert.True(updater.WaitForExit(30000));
+            Assert.Equal(finishes, File.Exists(session.InstallFile("StarboundLauncher.exe")));
+        }
+    }
 }

@@ -54,6 +54,8 @@ namespace StarboundLauncherUpdater
         // Once the launcher is done downloading it, begin the extraction process.
         private void Client_FetchedUpdate(object sender, AsyncCompletedEventArgs e)
         {
+            // The download has ended, so exiting no longer asks to stop it.
+            client = null;
             if (e.Cancelled)
             {
                 MessageBox.Show("Failed to get the version information. Exiting!", "Failed Versioning",
@@ -184,7 +186,7 @@ namespace StarboundLauncherUpdater
                         }
                     }
                     // Start the Download using the information retrieved via the API
-                    WebClient client = new WebClient();
+                    client = new WebClient();
                     client.DownloadProgressChanged += Client_DownloadProgressChanged;
                     client.DownloadFileCompleted += Client_FetchedUpdate;
                     client.DownloadFileTaskAsync(new Uri(versionInformation.download), exe + "/" + versionInformation.file);
