@@ -73,10 +73,11 @@ public sealed class Session : IDisposable
     public static void Answer(string caption, string keys = "Return")
     {
         // A search fails at once when a window closes under it, so it is repeated.
-        WaitFor(() => Run("xdotool", "search --name \"" + caption + "\"") == 0, "no box " + caption);
+        Func<bool> shown = () => Run("xdotool", "search --name \"" + caption + "\"") == 0;
+        WaitFor(shown, "no box " + caption);
         Thread.Sleep(500);
         Run("xdotool", "key " + keys);
-        WaitFor(() => Run("xdotool", "search --name \"" + caption + "\"") != 0, "box stays " + caption);
+        WaitFor(() => !shown(), "box stays " + caption);
     }
 
     // Clicks the control whose window has this name, as a user clicks the Cancel button.
