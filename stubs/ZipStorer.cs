@@ -9,8 +9,8 @@ namespace System.IO.Compression
     {
         public class ZipFileEntry
         {
-            public string FilenameInZip;
             internal ZipArchiveEntry Entry;
+            public string FilenameInZip => Entry.FullName;
         }
 
         private readonly ZipArchive archive;
@@ -27,7 +27,7 @@ namespace System.IO.Compression
 
         public List<ZipFileEntry> ReadCentralDir()
         {
-            return archive.Entries.Select(e => new ZipFileEntry { FilenameInZip = e.FullName, Entry = e }).ToList();
+            return archive.Entries.Select(e => new ZipFileEntry { Entry = e }).ToList();
         }
 
         // Returns false when the file can't be written, for example while another program holds it.
