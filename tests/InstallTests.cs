@@ -10,13 +10,13 @@ public class InstallTests
         {
             string download = Directory.CreateDirectory(Path.Combine(session.Home, "my downloads")).FullName;
             string exe = Path.Combine(download, "StarboundLauncherUpdater.exe");
-            File.Copy(Path.Combine(Session.Bin, "StarboundLauncherUpdater.exe"), exe);
+            File.Copy(Session.BuiltUpdater, exe);
 
             Assert.True(session.Updater(exe).WaitForExit(30000));
             Session.Answer("Failed Versioning");
             Session.WaitFor(() => Session.Run("pgrep", "-f " + session.Install) != 0, "the installed copy ends");
 
-            Assert.Equal(new FileInfo(Path.Combine(Session.Bin, "StarboundLauncherUpdater.exe")).Length,
+            Assert.Equal(new FileInfo(Session.BuiltUpdater).Length,
                 new FileInfo(session.InstallFile("StarboundLauncherUpdater.exe")).Length);
             Assert.False(File.Exists(exe));
             Assert.Contains("Fetching Update Information...", File.ReadAllText(session.InstallFile("StarboundLauncherUpdater.log")));

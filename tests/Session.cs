@@ -11,6 +11,7 @@ public sealed class Session : IDisposable
 {
     public static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
     public static readonly string Repo = Path.GetFullPath(Path.Combine(Bin, "../../../.."));
+    public static readonly string BuiltUpdater = Path.Combine(Bin, "StarboundLauncherUpdater.exe");
     public readonly string Home = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
     public readonly string Install;
     public readonly StringBuilder Requests = new StringBuilder();
@@ -50,7 +51,7 @@ public sealed class Session : IDisposable
 
     public Process Installed()
     {
-        File.Copy(Path.Combine(Bin, "StarboundLauncherUpdater.exe"), InstallFile("StarboundLauncherUpdater.exe"));
+        File.Copy(BuiltUpdater, InstallFile("StarboundLauncherUpdater.exe"));
         return Updater(InstallFile("StarboundLauncherUpdater.exe"));
     }
 
