@@ -29,8 +29,15 @@ namespace StarboundLauncherUpdater
                 string this_loc = System.Reflection.Assembly.GetExecutingAssembly().Location;
                 // The executable never deletes itself, and only files whose names end with the
                 // launcher or updater file name are removed.
+                // The old instance may not have exited yet and still hold its file, so the delete
+                // is tried again for a few seconds, and the file is left if it stays locked.
                 if (!argstring.Equals(this_loc) && (argstring.EndsWith("zalneNor Launcher.exe") || argstring.EndsWith("StarboundLauncherUpdater.exe")))
-                    File.Delete(argstring);
+                    for (int tries = 0; tries < 20 && File.Exists(argstring); tries++)
+                    {
+                        try { File.Delete(argstring); }
+                        catch (IOException) { System.Threading.Thread.Sleep(250); }
+                        catch (UnauthorizedAccessException) { System.Threading.Thread.Sleep(250); }
+                    }
             }
 
             // Validate we're running from the install directory
