@@ -241,7 +241,7 @@ namespace StarboundLauncherUpdater
                         MessageBoxButtons.OK);
 
                     // Thats all we need it for so start the launcher
-                    Process.Start("StarboundLauncher.exe");
+                    Process.Start(exe + "/StarboundLauncher.exe");
 
                     // Close the Application
                     ExitApplication();
