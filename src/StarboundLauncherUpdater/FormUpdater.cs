@@ -54,7 +54,8 @@ namespace StarboundLauncherUpdater
         // Once the launcher is done downloading it, begin the extraction process.
         private void Client_FetchedUpdate(object sender, AsyncCompletedEventArgs e)
         {
-            // The download has ended, so exiting no longer asks to stop it.
+            // The download has ended, so its client is released and exiting no longer asks to stop it.
+            ((WebClient)sender).Dispose();
             client = null;
             if (e.Cancelled)
             {
@@ -77,6 +78,7 @@ namespace StarboundLauncherUpdater
         // Begin the download of the update once its received a response from the API
         private void Client_FetchedVersioning(object sender, DownloadStringCompletedEventArgs e)
         {
+            ((WebClient)sender).Dispose();
             if (e.Cancelled)
             {
                 MessageBox.Show("Failed to get the version information. Exiting!", "Failed Versioning",
