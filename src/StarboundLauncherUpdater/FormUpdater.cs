@@ -230,13 +230,18 @@ namespace StarboundLauncherUpdater
                         // Read the directory in the zip file
                         var central = zip.ReadCentralDir();
                         Console.WriteLine("Extracting Files");
+                        // Names of the files that could not be written
+                        string failed = "";
                         // Loop through the files in the zip file
                         foreach (ZipStorer.ZipFileEntry entry in central)
                         { 
                            var name = exe + "/" + Path.GetFileName(entry.FilenameInZip);
                            Console.WriteLine("- Extracting " + name);
-                           Console.Write(zip.ExtractFile(entry, name) ? " (Success)" : "( Failed)");
+                           bool extracted = zip.ExtractFile(entry, name);
+                           Console.Write(extracted ? " (Success)" : "( Failed)");
+                           if (!extracted) failed += "\n" + name;
                         }
+                        if (failed != "") throw new IOException("Could not write" + failed);
                     }
                     // Tell them the extraction was complete.
                     MessageBox.Show("Launcher Updated Succesfully", "Update Successful",
