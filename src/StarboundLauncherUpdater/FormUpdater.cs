@@ -45,7 +45,7 @@ namespace StarboundLauncherUpdater
             }
             catch (Exception err)
             {
-                MessageBox.Show(err.Message.ToString());
+                MessageBox.Show(err.Message);
             }
             // Attempt to load and check for updates.
             FetchUpdates();
@@ -126,13 +126,13 @@ namespace StarboundLauncherUpdater
         {
             BeginInvoke(new MethodInvoker(delegate
             {
-                double bytesIn = double.Parse(e.BytesReceived.ToString());
-                double totalBytes = double.Parse(e.TotalBytesToReceive.ToString());
+                double bytesIn = e.BytesReceived;
+                double totalBytes = e.TotalBytesToReceive;
                 double percentage = (bytesIn / totalBytes) * 100.0;
                 label_tally.Text = e.BytesReceived + "B / " + e.TotalBytesToReceive + "B";
                 if (totalBytes > 0)
                 {
-                    progressbar.Value = Math.Min(progressbar.Maximum, int.Parse(Math.Truncate(percentage).ToString()));
+                    progressbar.Value = Math.Min(progressbar.Maximum, (int)percentage);
                 }
             }));
         }
