@@ -70,8 +70,8 @@ namespace StarboundLauncherUpdater
                 ExitApplication();
             } else
             {
-                string exe = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-                UnpackUpdate(exe + "/" + versionInformation.file);
+                string exe_dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                UnpackUpdate(exe_dir + "/" + versionInformation.file);
             }
         }
 
@@ -170,20 +170,20 @@ namespace StarboundLauncherUpdater
             else
             {
                 Console.WriteLine("Downloading Updates");
-                // Get the path to this executable
-                string exe = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                // Get the folder of this executable
+                string exe_dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 // Attempt to execute a WebClient Request
                 try
                 {
                     // Check if the file exists then ask the client if they want to download a new copy
-                    if (File.Exists(exe + "/" + versionInformation.file))
+                    if (File.Exists(exe_dir + "/" + versionInformation.file))
                     {
                         Console.WriteLine("File already exists, asking client...");
                         DialogResult result = MessageBox.Show("Detected a already downloaded copy of this update. Would you like to download a new copy instead of extracting the already downloaded update? This file may be corrupted.", "File Already Downloaded",
                             MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                         if (result == System.Windows.Forms.DialogResult.No)
                         {
-                            UnpackUpdate(exe + "/" + versionInformation.file);
+                            UnpackUpdate(exe_dir + "/" + versionInformation.file);
                             return;
                         }
                     }
@@ -191,7 +191,7 @@ namespace StarboundLauncherUpdater
                     client = new WebClient();
                     client.DownloadProgressChanged += Client_DownloadProgressChanged;
                     client.DownloadFileCompleted += Client_FetchedUpdate;
-                    client.DownloadFileTaskAsync(new Uri(versionInformation.download), exe + "/" + versionInformation.file);
+                    client.DownloadFileTaskAsync(new Uri(versionInformation.download), exe_dir + "/" + versionInformation.file);
                 }
                 catch (WebException err)
                 {
@@ -223,7 +223,7 @@ namespace StarboundLauncherUpdater
                 {
                     Console.WriteLine("Unpacking File {0}", file);
                     // Get executable directory
-                    string exe = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                    string exe_dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                     // Open the zip file
                     using (ZipStorer zip = ZipStorer.Open(file, FileAccess.ReadWrite))
                     {
@@ -235,7 +235,7 @@ namespace StarboundLauncherUpdater
                         // Loop through the files in the zip file
                         foreach (ZipStorer.ZipFileEntry entry in central)
                         { 
-                           var name = exe + "/" + Path.GetFileName(entry.FilenameInZip);
+                           var name = exe_dir + "/" + Path.GetFileName(entry.FilenameInZip);
                            Console.WriteLine("- Extracting " + name);
                            bool extracted = zip.ExtractFile(entry, name);
                            Console.Write(extracted ? " (Success)" : "( Failed)");
@@ -248,7 +248,7 @@ namespace StarboundLauncherUpdater
                         MessageBoxButtons.OK);
 
                     // Thats all we need it for so start the launcher
-                    Process.Start(exe + "/StarboundLauncher.exe");
+                    Process.Start(exe_dir + "/StarboundLauncher.exe");
 
                     // Close the Application
                     ExitApplication();

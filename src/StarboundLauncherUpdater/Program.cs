@@ -75,9 +75,9 @@ namespace StarboundLauncherUpdater
         {
             // Load location
             string exe_loc = Assembly.GetExecutingAssembly().Location;
-            string LocalLow = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+            string LocalAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             // The folder is created before the check so that the copy below has a target.
-            string install_dir = Path.Combine(LocalLow, "StarboundLauncher");
+            string install_dir = Path.Combine(LocalAppData, "StarboundLauncher");
             string my_dir = Path.GetDirectoryName(exe_loc);
             if (!Directory.Exists(install_dir))
                 Directory.CreateDirectory(install_dir);
